@@ -52,6 +52,7 @@ public static class Program {
 
     static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
     static string At(Vector3 p) => string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00})", p.x, p.y);
+    static string Name(Creature? creature) => creature?.ToString() ?? "-";
     static void Say(string text) => System.Console.WriteLine(text);
 
     static void Status() {
@@ -68,7 +69,7 @@ public static class Program {
             var stack = resources.GetStack(type);
             Say($"stack {type} skeleton {stack.skeleton} werewolf {stack.werewolf} cyclops {stack.cyclops} snakewoman {stack.snakewoman}");
         }
-        Say($"pending head {resources.pendingHead} torso {resources.pendingTorso} legs {resources.pendingLegs}");
+        Say($"pending head {Name(resources.pendingHead)} torso {Name(resources.pendingTorso)} legs {Name(resources.pendingLegs)}");
         var dialog = Object.FindObjectsOfType<DialogController>()[0];
         if (dialog.dialogBox.gameObject.activeSelf) Say($"dialog \"{dialog.dialogBoxText.text}\"");
         var menu = Object.FindObjectsOfType<OpenMenuButton>()[0];
