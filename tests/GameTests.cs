@@ -106,10 +106,11 @@ public class GameTests {
     public void ThreeButtonClicksBuildAMinionThatMarches() {
         resources.heads.werewolf = resources.torsos.cyclops = resources.legs.snakewoman = 1;
         GameScene.Click("HeadSkeleton");
+        GameScene.Run(GameScene.frameTime);
+        Assert.Null(resources.pendingHead);
+        Assert.Equal("empty", GameObject.Find("PreviewHead").GetComponent<UnityEngine.UI.Image>().sprite.name);
         GameScene.Click("HeadWerewolf");
         GameScene.Click("TorsoCyclops");
-        GameScene.Run(GameScene.frameTime);
-        Assert.Equal(Creature.Werewolf, resources.pendingHead);
         GameScene.Click("LegsSnakewoman");
         GameScene.Run(GameScene.frameTime);
         Assert.Equal(0, resources.heads.total + resources.torsos.total + resources.legs.total);

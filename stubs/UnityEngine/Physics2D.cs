@@ -37,7 +37,7 @@ namespace UnityEngine {
 
         /// <summary>Sweeps this box along direction; hits nearest first, this object's own colliders left out.</summary>
         public int Cast(Vector2 direction, RaycastHit2D[] results, float distance) {
-            var hits = Physics2D.Sweep(this, direction, distance, 0).Where(h => h.collider.gameObject != gameObject).Take(results.Length).ToArray();
+            var hits = Physics2D.Sweep(this, bounds.center, bounds.size / 2, direction, distance, 0).Where(h => h.collider.gameObject != gameObject).Take(results.Length).ToArray();
             hits.CopyTo(results, 0);
             return hits.Length;
         }
@@ -71,16 +71,15 @@ namespace UnityEngine {
         internal static IEnumerable<Collider2D> Colliders() => Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled);
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) =>
-            Sweep(null, direction, distance, 0, origin).FirstOrDefault();
+            Sweep(null, origin, Vector2.zero, direction, distance, 0).FirstOrDefault();
 
         /// <summary>
-        /// The colliders that a box (or a point, with no caster) meets within distance along direction, nearest first.
-        /// A start inside a collider hits it at 0 unless deeper than allowedDepth (physics passes 0.01, so a body
-        /// that starts inside another slides out of it); a start on an edge hits only when it goes in.
+        /// The colliders, other than caster, that a box of half size half at origin meets within distance along
+        /// direction, nearest first. A start inside a collider hits it at 0 unless deeper than allowedDepth (physics
+        /// passes 0.01, so a body that starts inside another slides out of it); a start on an edge hits only when it
+        /// goes in.
         /// </summary>
-        internal static IEnumerable<RaycastHit2D> Sweep(Collider2D caster, Vector2 direction, float distance, float allowedDepth, Vector2 origin = default) {
-            var half = caster ? (Vector2)caster.bounds.size / 2 : Vector2.zero;
-            if (caster) origin = caster.bounds.center;
+        internal static IEnumerable<RaycastHit2D> Sweep(Collider2D caster, Vector2 origin, Vector2 half, Vector2 direction, float distance, float allowedDepth) {
             direction = direction.normalized;
             var hits = new List<RaycastHit2D>();
             foreach (var c in Colliders().Where(c => c != caster)) {
@@ -111,7 +110,8 @@ namespace UnityEngine {
                 var move = body.velocity * deltaTime;
                 var collider = body.GetComponent<Collider2D>();
                 if (!body.isKinematic && collider && collider.enabled && !collider.isTrigger) {
-                    var hit = Sweep(collider, move, move.magnitude, 0.01f).FirstOrDefault(h => !h.collider.isTrigger && h.collider.gameObject != body.gameObject);
+                    // A body rests on a surface only while its centre is over it, so one on a corner tips off.
+                    var hit = Sweep(collider, collider.bounds.center, new Vector2(0, collider.bounds.size.y / 2), move, move.magnitude, 0.01f).FirstOrDefault(h => !h.collider.isTrigger && h.collider.gameObject != body.gameObject);
                     if (hit) {
                         move = move.normalized * hit.distance;
                         body.velocity = Vector2.zero;
