@@ -100,11 +100,9 @@ namespace UnityEngine {
 
     public class MonoBehaviour : Behaviour {
         internal bool awoken, started;
-        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
         public static void print(object message) => Console.WriteLine(message);
     }
-
-    public class Coroutine { }
 
     public class WaitForSeconds {
         public readonly float seconds;

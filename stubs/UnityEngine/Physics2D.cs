@@ -16,8 +16,7 @@ namespace UnityEngine {
 
     public class Collider2D : Behaviour {
         public bool isTrigger;
-        internal virtual Bounds box => new Bounds(transform.position, Vector3.zero);
-        public Bounds bounds => box;
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         public bool OverlapPoint(Vector2 point) {
             var b = bounds;
@@ -45,7 +44,7 @@ namespace UnityEngine {
 
     public class BoxCollider2D : Collider2D {
         public Vector2 size = Vector2.one, offset;
-        internal override Bounds box {
+        public override Bounds bounds {
             get {
                 var s = transform.lossyScale;
                 return new Bounds(transform.position + (Vector3)new Vector2(offset.x * s.x, offset.y * s.y),
