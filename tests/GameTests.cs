@@ -143,6 +143,9 @@ public class GameTests {
         var tower = Object.FindObjectsOfType<TowerUnit>().Single(t => t.faction == faction);
         tower.TakeDamage(tower.maxHp + 5);
         Assert.Equal(0, tower.healthbar.Health);
+        Assert.Equal(1, tower.GetComponent<SpriteColored>().mixColorFactor);
+        GameScene.Run(GameScene.frameTime);
+        Assert.NotEqual(new Vector3(0, 3, -10), Camera.main.transform.position);
         GameScene.Run(10);
         Assert.Equal(scene, SceneManager.GetActiveScene().name);
     }
