@@ -42,11 +42,11 @@ namespace UnityEngine {
     public class Animator : Behaviour {
         public List<AnimationClip> clips = new List<AnimationClip>();
         public bool logWarnings = true;
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         AnimationClip playing;
         float clipTime;
 
-        public void SetBool(string name, bool value) => bools[name] = value;
+        /// <summary>No clip plays on a bool, so nothing follows from it.</summary>
+        public void SetBool(string name, bool value) { }
         public void SetTrigger(string name) {
             var clip = clips.FirstOrDefault(c => c.name == name);
             if (clip == null) return;
