@@ -150,7 +150,7 @@ public class Unit : BasicUnit
             if(MinionDeathTracker.get && faction == Faction.Player)
             {
                 MinionDeathTracker.get.RegisterDeath();
-                if(head.creature == Creature.Snakewoman && torso.creature == Creature.Werewolf && legs.creature == Creature.Skeleton)
+                if(head && torso && legs && head.creature == Creature.Snakewoman && torso.creature == Creature.Werewolf && legs.creature == Creature.Skeleton)
                 {
                     print("Nooo! charlie"); 
                     CallDialog.get.Dialog(charlieVoice, "Charlie! Nooooooo!!",1,0.05f);
@@ -294,7 +294,7 @@ public class Unit : BasicUnit
             Unit unitCast = otherUnit as Unit;
             // Walks on when the unit ahead is walking or is an enemy. Walking into an enemy then
             // switches to attack through the walk state.
-            if (unitCast != null && (unitCast.stateMachine.currentState == state_walk || otherUnit.faction != faction))
+            if (otherUnit.faction != faction || (unitCast != null && unitCast.stateMachine.currentState == state_walk))
             { // is walking
                 stateMachine.Transition(state_walk);
                 return;

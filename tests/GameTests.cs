@@ -202,6 +202,10 @@ public class GameTests {
 
     [Fact]
     public void UnitsQueueBehindFriendsAndARangedOneShootsPastThem() {
+        var atTower = Spawn(Faction.Player, 8.49f);
+        atTower.stateMachine.Transition(2);
+        GameScene.Run(0.1f);
+        Assert.Equal(1, atTower.stateMachine.currentState);
         minion.transform.position = new Vector3(0, 0);
         var enemy = Spawn(Faction.Enemy, 1.01f);
         var melee = Spawn(Faction.Player, -2);
@@ -231,5 +235,12 @@ public class GameTests {
         GameScene.Run(1);
         Assert.True(empty);
         Assert.Equal(0, empty.currentHp);
+        var headless = Object.Instantiate(resources.flyOutPrefab.playerUnitPrefab);
+        headless.AttachBodyPart(resources.legsPrefabs[0]);
+        GameScene.Run(GameScene.frameTime);
+        headless.TakeDamage(100);
+        GameScene.Run(0.1f);
+        Assert.False(headless);
+        Assert.Equal(1, MinionDeathTracker.get.deaths);
     }
 }
