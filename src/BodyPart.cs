@@ -5,7 +5,7 @@ using UnityEngine;
 /// as a collectable on the ground, then picked up into the shared stacks.
 /// </summary>
 public abstract class BodyPart : MonoBehaviour {
-    #region Sate Machine Functions
+    #region State Machine Functions
 
     public const int state_attached = 0;
     public const int state_deathAnim = 1;
