@@ -143,7 +143,7 @@ public class Unit : BasicUnit
             {
                 // Indices only match legs/torso/head while all three parts are present, because
                 // IterateBodyParts skips missing ones.
-                part.stateMachine.Transition(i == random ? state_waiting : state_attack);
+                part.stateMachine.Transition(i == random ? BodyPart.state_deathAnimRemain : BodyPart.state_deathAnim);
                 i++;
             }
 
