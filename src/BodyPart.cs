@@ -154,7 +154,7 @@ public abstract class BodyPart : MonoBehaviour {
         collider = GetComponent<Collider2D>();
         // Parts start passive; physics and the collider turn on only in the death states.
         rb2d.simulated = false;
-        GetComponent<Collider2D>().enabled = false;
+        collider.enabled = false;
 
         stateMachine = new StateMachine();
         stateMachine.AddState(state_attached, exit: state_attached_Exit);

@@ -26,7 +26,7 @@ public class PreviewUnitFlyOut : MonoBehaviour {
             unit.AttachBodyPart(head);
             unit.AttachBodyPart(torso);
             unit.AttachBodyPart(legs);
-            unit.transform.position = playerSpawnPos.transform.position;
+            unit.transform.position = playerSpawnPos.position;
             // Bumps the counter BodyPart.Awake uses for sorting order, so later units draw over
             // earlier ones.
             Unit.loopingSpawnCounter++;

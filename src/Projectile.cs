@@ -17,7 +17,7 @@ public class Projectile : MonoBehaviour {
     // Use this for initialization
     void Start() {
         // direction is expected to be -1 or 1; zero leaves the shot standing still.
-        rb2d.velocity = Vector2.right * direction * speed; ;
+        rb2d.velocity = Vector2.right * direction * speed;
         GetComponent<SpriteRenderer>().flipX = direction < 0;
     }
     private void Update() {
