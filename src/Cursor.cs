@@ -41,16 +41,16 @@ public class Cursor : MonoBehaviour {
 		// check for overlaps
 		ContactFilter2D filter = new ContactFilter2D();
 		filter.NoFilter();
-		// OverlapCollider only fills the list it is given; c is the number of hits stored, and the
-		// loop reads only that many.
-		var c = collider.OverlapCollider(filter, results);
+		// OverlapCollider only fills the list it is given; hitCount is the number of hits stored, and
+		// the loop reads only that many.
+		var hitCount = collider.OverlapCollider(filter, results);
 
 		spriteRenderer.sprite = normalSprite;
 		spriteRenderer.transform.localPosition = baseSpritePos;
 		spriteRenderer.color = Color.white;
-		if (c > 0) {
+		if (hitCount > 0) {
 			Unit target = null;
-			for (int i = 0; i < c; i++) {
+			for (int i = 0; i < hitCount; i++) {
 				var unit = results[i].GetComponent<Unit>();
 				if (unit != null && unit.faction == Faction.Enemy) {
 					// Among overlapping enemies, the one nearest the cursor centre wins.
@@ -64,9 +64,8 @@ public class Cursor : MonoBehaviour {
                     const float angle = 3 * Mathf.PI / 4;
                     // Wiggles the sprite diagonally by up to 0.2 units, twice a second, while a
                     // shot is ready.
-                    var animOffset = (Mathf.Sin(2 * Mathf.PI * Time.time / 0.5f) * 0.2f);
-                    var val = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle)) * animOffset;
-                    spriteRenderer.transform.localPosition = baseSpritePos + val;
+                    var animOffset = Mathf.Sin(2 * Mathf.PI * Time.time / 0.5f) * 0.2f;
+                    spriteRenderer.transform.localPosition = baseSpritePos + new Vector3(Mathf.Cos(angle), Mathf.Sin(angle)) * animOffset;
 
 					if (Input.GetMouseButtonDown(0)) {
 						var arrow = Instantiate(arrowPrefab);
