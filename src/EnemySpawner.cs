@@ -32,7 +32,7 @@ public class EnemySpawner : MonoBehaviour {
     }
 
     BodyPart GetRandomBodyPart(BodyPart[] array) {
-        // The float-free Random.Range excludes the max, so every index is valid; an empty array
+        // The int Random.Range excludes the max, so every index is valid; an empty array
         // throws.
         return array[Random.Range(0, array.Length)];
     }
